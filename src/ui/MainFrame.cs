@@ -953,7 +953,7 @@ namespace SelraVex.ui
 							{
 								IntPtr hbitmap = (IntPtr) pics[i];
 								PicForm thepic = new PicForm(hbitmap);
-								String filename = "C:\\SistemaTelrebex\\Digitalizar\\work" + Convert.ToString(i) + string.Format("{0:ddMMyyyyHHmmss}",System.DateTime.Now) + ".png";
+								String filename = Path.Combine("C:\\SistemaTelrebex\\Digitalizar", "work" + Convert.ToString(i) + string.Format("{0:ddMMyyyyHHmmss}",System.DateTime.Now) + ".png");
 								thepic.save(filename);
 								thepic.Close();
 								

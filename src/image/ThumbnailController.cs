@@ -1,0 +1,11 @@
+using System;
+
+namespace SelraVex.image
+{
+    public class ThumbnailController
+    {
+        public event ThumbnailControllerEventHandler OnStart;
+        public event ThumbnailControllerEventHandler OnAdd;
+        public event ThumbnailControllerEventHandler OnEnd;
+    }
+}

@@ -1,0 +1,4 @@
+namespace SelraVex.image
+{
+    public delegate void ThumbnailControllerEventHandler(object sender, ThumbnailControllerEventArgs e);
+}

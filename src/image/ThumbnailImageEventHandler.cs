@@ -1,0 +1,4 @@
+namespace SelraVex.image
+{
+    public delegate void ThumbnailImageEventHandler(object sender, ThumbnailImageEventArgs e);
+}
