@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace SelraVex.dominio
@@ -154,6 +155,8 @@ namespace SelraVex.dominio
         }
 
 
+        // Chamado pela thread de decodificação e pela tela (Único) sobre o mesmo documento
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void validaDoc(string imgLocation)
         {
             try

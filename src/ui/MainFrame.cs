@@ -221,6 +221,7 @@ namespace SelraVex.ui
 			var myImg = System.Drawing.Image.FromStream(imgStream);
 			this.pctMain.Image = myImg;
 			this._image = new SelraVex.image.ImageEdit (filename, myImg);
+			this._image.OnChange += new EventHandler(Image_OnChange);
 			if (cbSelected >= 0)
 			{
 				this.cboZoom.SelectedIndex = cbSelected;
