@@ -57,6 +57,23 @@ namespace SelraVex.Tests
         }
 
         [Fact]
+        public void InformacaoAdicionalSegueOTipoDaPaginaAtiva()
+        {
+            using (Janela j = new Janela())
+            {
+                string canhoto = Janela.Pagina("a", "CANHOTO|POA|4242|operador|010126120000|N|S|N|S|Joao Silva");
+                string semIndice = Janela.Pagina("b");
+                j.Abrir();
+                j.Clicar(j.Miniatura(canhoto));
+                Assert.Equal("Motorista: Joao Silva", j.Campo<Label>("lblInfo").Text);
+                // outra página decodificada antes: o rótulo ainda vem do tipo da página ativa
+                j.Clicar(j.Miniatura(semIndice));
+                j.Clicar(j.Miniatura(canhoto));
+                Assert.Equal("Motorista: Joao Silva", j.Campo<Label>("lblInfo").Text);
+            }
+        }
+
+        [Fact]
         public void IndexarValidaGravaOIndiceEPassaParaAProxima()
         {
             using (Janela j = new Janela())

@@ -607,7 +607,7 @@ namespace SelraVex.ui
 					string infAdicTxt = "";
 				    if (!infAdic.Equals(""))
 				    {
-						DocumentoTipo dt = this.getDocumentoTipo(docReady.Tipo);
+						DocumentoTipo dt = this.getDocumentoTipo(doc.Tipo);
 						if (dt != null && dt.InfAdic != null && !dt.InfAdic.Equals(""))
 						{
 							string[] arrInfAdicTxt = dt.InfAdic.Split (new char[]{'|'});
