@@ -25,6 +25,9 @@ namespace SelraVex.Tests
                 j.Botao("tbUndo");
                 j.Botao("tbSave");
                 Assert.False(barra.Items["tbSave"].Enabled || barra.Items["tbUndo"].Enabled);
+                // a página salva segue indexável
+                j.Indexar("CTRC", "SAO", "12345");
+                Assert.StartsWith("CTRC|SAO|12345|", File.ReadAllText(Janela.Indice(pagina)));
 
                 // meia volta: o quadrado preto passa do canto superior esquerdo para o inferior direito
                 Bitmap salva = new Bitmap(new MemoryStream(File.ReadAllBytes(pagina)));
@@ -42,6 +45,8 @@ namespace SelraVex.Tests
             {
                 string pagina = Janela.Pagina("a");
                 j.Abrir();
+                // antes de escolher uma página
+                j.Campo<ToolStripComboBox>("cboZoom").SelectedItem = "50%";
                 j.Clicar(j.Miniatura(pagina));
                 j.Campo<ToolStripComboBox>("cboZoom").SelectedItem = "200%";
                 Assert.Equal(new Size(800, 600), j.Campo<PictureBox>("pctMain").Image.Size);

@@ -113,6 +113,10 @@ namespace SelraVex.Tests
                     Assert.StartsWith("CTRC|RIO|20001|operador|", File.ReadAllText(Janela.Indice(miniatura.ImageLocation)));
                 }
                 Assert.Equal(4, j.Campo<PictureBox>("picMsg").Image.Width);
+
+                // número vazio na última página: não há próxima onde repetir
+                j.Indexar("CTRC", "RIO", "");
+                Assert.Same(j.Miniaturas[2], j.Ativa);
             }
         }
 
@@ -123,6 +127,9 @@ namespace SelraVex.Tests
             {
                 string pagina = Janela.Pagina("a", Valido);
                 j.Abrir();
+                // nenhuma página ativa, o índice decodificado na partida nos campos
+                Assert.Equal("12345", j.Campo<TextBox>("txtNrDoc").Text);
+                j.Campo<Button>("btnDetalhes").PerformClick();
                 j.Clicar(j.Miniatura(pagina));
                 j.Campo<Button>("btnDetalhes").PerformClick();
                 Assert.True(j.Miniaturas[0].Documento.IsValid);

@@ -198,11 +198,11 @@ namespace SelraVex.dominio
                     TextWriter tw = new StreamWriter(imgLocation.Substring(0, imgLocation.Length - 3) + "csv");
                     if (!string.IsNullOrEmpty(_infAdic))
                     {
-                        tw.WriteLine(_tipo.Trim() + "|" + _sigla.Trim() + "|" + _numero.Trim() + "|" + _plogin.Trim() + "|" + string.Format("{0:ddMMyyHHmmss}", DateTime.Now) + "|" + (_isAutomatic ? "S" : "N") + "|" + (_isValid ? "S" : "N") + "|" + (_isVerso ? "S" : "N") + "|" + (_isInfAdicOK ? "S" : "N") + "|" + _infAdic.Trim());
+                        tw.WriteLine(_tipo.Trim() + "|" + _sigla.Trim() + "|" + _numero.Trim() + "|" + (_plogin ?? "").Trim() + "|" + string.Format("{0:ddMMyyHHmmss}", DateTime.Now) + "|" + (_isAutomatic ? "S" : "N") + "|" + (_isValid ? "S" : "N") + "|" + (_isVerso ? "S" : "N") + "|" + (_isInfAdicOK ? "S" : "N") + "|" + _infAdic.Trim());
                     }
                     else
                     {
-                        tw.WriteLine(_tipo.Trim() + "|" + _sigla.Trim() + "|" + _numero.Trim() + "|" + _plogin.Trim() + "|" + string.Format("{0:ddMMyyHHmmss}", DateTime.Now) + "|" + (_isAutomatic ? "S" : "N") + "|" + (_isValid ? "S" : "N") + "|" + (_isVerso ? "S" : "N") + "|" + (_isInfAdicOK ? "S" : "N"));
+                        tw.WriteLine(_tipo.Trim() + "|" + _sigla.Trim() + "|" + _numero.Trim() + "|" + (_plogin ?? "").Trim() + "|" + string.Format("{0:ddMMyyHHmmss}", DateTime.Now) + "|" + (_isAutomatic ? "S" : "N") + "|" + (_isValid ? "S" : "N") + "|" + (_isVerso ? "S" : "N") + "|" + (_isInfAdicOK ? "S" : "N"));
                     }
                     tw.Close();
                 }

@@ -74,7 +74,7 @@ namespace SelraVex.image
                             _documento.IsValid = split[6].StartsWith("S") ? true : false;
                             _documento.IsVerso = split[7].StartsWith("S") ? true : false;
                             _documento.IsInfAdicOK = split[8].StartsWith("S") ? true : false;
-                            _documento.InfAdic = split[9];
+                            _documento.InfAdic = split.Length > 9 ? split[9] : null;
                             InfoLogin.VarLogin = _plogin;
                         }
                     }
@@ -231,14 +231,14 @@ namespace SelraVex.image
             int imageX = 4 + (controlWidth - imageWidth) / 2;
             int imageY = 4 + (controlHeight - imageHeight) / 2;
 
-            g.DrawRectangle(new Pen(Color.Gray), imageX, imageY, imageWidth, imageHeight);
+            g.DrawRectangle(Pens.Gray, imageX, imageY, imageWidth, imageHeight);
 
             if (m_IsThumbnail)
             {
                 for (int i = 0; i < 3; i++)
                 {
-                    g.DrawLine(new Pen(Color.DarkGray), new Point(imageX + 3, imageY + imageHeight + 1 + i), new Point(imageX + imageWidth + 3, imageY + imageHeight + 1 + i));
-                    g.DrawLine(new Pen(Color.DarkGray), new Point(imageX + imageWidth + 1 + i, imageY + 3), new Point(imageX + imageWidth + 1 + i, imageY + imageHeight + 3));
+                    g.DrawLine(Pens.DarkGray, new Point(imageX + 3, imageY + imageHeight + 1 + i), new Point(imageX + imageWidth + 3, imageY + imageHeight + 1 + i));
+                    g.DrawLine(Pens.DarkGray, new Point(imageX + imageWidth + 1 + i, imageY + 3), new Point(imageX + imageWidth + 1 + i, imageY + imageHeight + 3));
                 }
             }
 
@@ -246,8 +246,10 @@ namespace SelraVex.image
 
             if (m_IsActive)
             {
-                g.DrawRectangle(new Pen(Color.White, 1), imageX, imageY, imageWidth, imageHeight);
-                g.DrawRectangle(new Pen(Color.Red, 2), imageX - 2, imageY - 2, imageWidth + 4, imageHeight + 4);
+                g.DrawRectangle(Pens.White, imageX, imageY, imageWidth, imageHeight);
+                Pen moldura = new Pen(Color.Red, 2);
+                g.DrawRectangle(moldura, imageX - 2, imageY - 2, imageWidth + 4, imageHeight + 4);
+                moldura.Dispose();
             }
 
 

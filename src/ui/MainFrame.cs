@@ -75,7 +75,7 @@ namespace SelraVex.ui
 		private int _andamentoAnterior = 0;
 		private int _acompanhaAndamento = 0;
 		private bool _showRealSize = false;
-		private image.ImageEdit _image = null;
+		private image.ImageEdit _image = new image.ImageEdit();
 		private SelraVex.image.ThumbnailFlowLayoutPanel flowLayoutPanelMain;
 		private Label lblIndex;
 		private PictureBox picMsg;
@@ -220,6 +220,7 @@ namespace SelraVex.ui
 			var imgStream = new MemoryStream(File.ReadAllBytes(filename));
 			var myImg = System.Drawing.Image.FromStream(imgStream);
 			this.pctMain.Image = myImg;
+			this._image.Dispose();
 			this._image = new SelraVex.image.ImageEdit (filename, myImg);
 			this._image.OnChange += new EventHandler(Image_OnChange);
 			if (cbSelected >= 0)
@@ -301,7 +302,7 @@ namespace SelraVex.ui
 				return;
 			}
 
-			if (!this.m_ActiveImageViewer.Documento.IsValid)
+			if (this.m_ActiveImageViewer != null && !this.m_ActiveImageViewer.Documento.IsValid)
 			{
 				MessageBox.Show(this, "O índice deste documento não é válido!", "Telrebex",
 					MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -498,9 +499,10 @@ namespace SelraVex.ui
 					infAdic = doc.InfAdic;
 					this.m_ActiveImageViewer.Invalidate();
 				}
+				ImageViewer atual = this.m_ActiveImageViewer;
 				this.moveNext();
 				// Repete indice se o check 'Único' estiver selecionado
-				if (unico)
+				if (unico && this.m_ActiveImageViewer != atual)
 				{
 					doc = this.m_ActiveImageViewer.Documento;
 					if (doc != null)
@@ -814,8 +816,9 @@ namespace SelraVex.ui
 						File.Delete(this.m_ActiveImageViewer.ImageLocation.Substring(0, this.m_ActiveImageViewer.ImageLocation.Length-3)+"webp");
 					}
 				}
-				catch
+				catch (Exception e)
 				{
+					ShowMessage(e.Message);
 				}
 				// Retira da lista de imagens
 				this.flowLayoutPanelMain.Controls.Remove(this.m_ActiveImageViewer);
@@ -850,6 +853,7 @@ namespace SelraVex.ui
             {
                 _image.Save();
 				this.flowLayoutPanelMain.ActualImgViewer.Refresh();
+				this.doAutomaticIndex(this.flowLayoutPanelMain.ActualImgViewer);
             }
             catch (Exception e)
             {
@@ -960,7 +964,11 @@ namespace SelraVex.ui
 								
 
 								AForge.Imaging.Filters.Sharpen s = new AForge.Imaging.Filters.Sharpen();
-								Bitmap upd = s.Apply (new Bitmap(System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(filename)))));
+								System.Drawing.Image lida = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(filename)));
+								Bitmap copia = new Bitmap(lida);
+								Bitmap upd = s.Apply (copia);
+								lida.Dispose();
+								copia.Dispose();
 								File.Delete(filename);
 								ImageCodecInfo myImageCodecInfo;
 								System.Drawing.Imaging.Encoder myEncoder;
@@ -982,16 +990,18 @@ namespace SelraVex.ui
 								myEncoderParameters.Param[0] = myEncoderParameter;
 								filename = filename.Substring(0, filename.Length-3) + "jpg";
 								upd.Save(filename, myImageCodecInfo, myEncoderParameters);
+								upd.Dispose();
 								AddImage(filename);
 
-								if (this.mnMultiplasPaginas.Checked)
+								if (this.mnMultiplasPaginas.Checked && i == pics.Count - 1)
 								{
 									this.doScan();
 								}
 							}
 						}
-						catch
+						catch (Exception e)
 						{
+							MessageBox.Show(e.Message);
 						}
 						break;
 					}
