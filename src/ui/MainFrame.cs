@@ -381,7 +381,7 @@ namespace SelraVex.ui
 				}
 			}			
 		}
-		private void btnDetalhes_Click_1(object sender, EventArgs e)
+		private void btnDetalhes_Click(object sender, EventArgs e)
 		{
 			this.exibirDetalhes();
 		}
@@ -1220,7 +1220,7 @@ namespace SelraVex.ui
 			// 
 			this.mnitemIDAut.Index = 6;
 			this.mnitemIDAut.Text = "&Identificar Documento";
-			this.mnitemIDAut.Click += new System.EventHandler(this.menuItem3_Click);
+			this.mnitemIDAut.Click += new System.EventHandler(this.mnitemIDAut_Click);
 			// 
 			// menuItem5
 			// 
@@ -1630,7 +1630,7 @@ namespace SelraVex.ui
 			this.btnDetalhes.TabIndex = 15;
 			this.btnDetalhes.Text = "Detalhes";
 			this.btnDetalhes.UseVisualStyleBackColor = false;
-			this.btnDetalhes.Click += new System.EventHandler(this.btnDetalhes_Click_1);
+			this.btnDetalhes.Click += new System.EventHandler(this.btnDetalhes_Click);
 			// 
 			// txtNrDoc
 			// 
@@ -1882,7 +1882,7 @@ namespace SelraVex.ui
 			}
 		}
 
-		private void menuItem3_Click(object sender, EventArgs e)
+		private void mnitemIDAut_Click(object sender, EventArgs e)
 		{
 			mnitemIDAut.Checked = !mnitemIDAut.Checked;
 		}
