@@ -175,10 +175,10 @@ namespace SelraVex.dominio
                 URI += "&pOCR=" + Uri.EscapeDataString(_tipo.Trim()) + "|" + Uri.EscapeDataString(_sigla.Trim()) + "|" + Uri.EscapeDataString(_numero.Trim()) + "|" + (_isAutomatic ? "S" : "N");
 
                 WebClient wc = new WebClient();
-                string xml = wc.DownloadString(URI);
-                if (xml != null && xml.StartsWith("OK"))
+                string resposta = wc.DownloadString(URI);
+                if (resposta != null && resposta.StartsWith("OK"))
                 {
-                    string[] split = xml.Split('|');
+                    string[] split = resposta.Split('|');
                     _tipo = split[1];
                     _sigla = split[2];
                     _numero = split[3];

@@ -323,13 +323,13 @@ namespace SelraVex.ui
 			string url = "http://www.tracking.example/ctrl/ged/service.aspx?id=getSigDoc&plogin=";
 			url += plogin;
 			WebClient client = new WebClient();
-			string oBytes = client.DownloadString(url);
-			if (oBytes != null)
+			string resposta = client.DownloadString(url);
+			if (resposta != null)
 			{
-				if (oBytes.StartsWith("OK"))
+				if (resposta.StartsWith("OK"))
 				{
 					// Retorno: OK|SD2|SD1
-					string[] lista = oBytes.Split(new char[]{'|'});
+					string[] lista = resposta.Split(new char[]{'|'});
 					if (lista != null && lista[0].Equals("OK"))
 					{
 						cbSigDoc.Items.Clear();
@@ -344,13 +344,13 @@ namespace SelraVex.ui
 			url = "http://www.tracking.example/ctrl/ged/service.aspx?id=getTpDoc&plogin=";
 			url += plogin;
 			client = new WebClient();
-			oBytes = client.DownloadString(url);
-			if (oBytes != null)
+			resposta = client.DownloadString(url);
+			if (resposta != null)
 			{
-				if (oBytes.StartsWith("OK"))
+				if (resposta.StartsWith("OK"))
 				{
 					// Retorno: OK|SD4|Tipo 01
-					string[] lista = oBytes.Split(new char[]{'|'});
+					string[] lista = resposta.Split(new char[]{'|'});
 					if (lista != null && lista[0].Equals("OK"))
 					{
 						cbTpDoc.Items.Clear();
@@ -360,12 +360,12 @@ namespace SelraVex.ui
 							url = "http://www.tracking.example/ctrl/ged/service.aspx?id=getTpDocInfAdic&sigDoc=";
 							url += lista[i];
 							client = new WebClient();
-							oBytes = client.DownloadString(url);
-							if (oBytes != null)
+							resposta = client.DownloadString(url);
+							if (resposta != null)
 							{
-								if (oBytes.StartsWith("OK"))
+								if (resposta.StartsWith("OK"))
 								{
-									string[] listaInfAdic = oBytes.Split(new char[]{'|'});
+									string[] listaInfAdic = resposta.Split(new char[]{'|'});
 									if (listaInfAdic != null && listaInfAdic[0].Equals("OK"))
 									{
 										for(int j=1;j<listaInfAdic.Length;j++)
@@ -963,10 +963,10 @@ namespace SelraVex.ui
 								thepic.Close();
 								
 
-								AForge.Imaging.Filters.Sharpen s = new AForge.Imaging.Filters.Sharpen();
+								AForge.Imaging.Filters.Sharpen filtro = new AForge.Imaging.Filters.Sharpen();
 								System.Drawing.Image lida = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(filename)));
 								Bitmap copia = new Bitmap(lida);
-								Bitmap upd = s.Apply (copia);
+								Bitmap realcada = filtro.Apply (copia);
 								lida.Dispose();
 								copia.Dispose();
 								File.Delete(filename);
@@ -989,8 +989,8 @@ namespace SelraVex.ui
 								myEncoderParameter = new EncoderParameter(myEncoder, 60L);
 								myEncoderParameters.Param[0] = myEncoderParameter;
 								filename = filename.Substring(0, filename.Length-3) + "jpg";
-								upd.Save(filename, myImageCodecInfo, myEncoderParameters);
-								upd.Dispose();
+								realcada.Save(filename, myImageCodecInfo, myEncoderParameters);
+								realcada.Dispose();
 								AddImage(filename);
 
 								if (this.mnMultiplasPaginas.Checked && i == pics.Count - 1)
@@ -1765,11 +1765,11 @@ namespace SelraVex.ui
 
 		private void enviarArquivos()
 		{
-			string[] ary = this.login.Split(new char[]{'|'});
+			string[] camposLogin = this.login.Split(new char[]{'|'});
 			if (!FtpClient.IsAtivo)
 			{
-				FtpClient cl = new FtpClient(this, ary[3], ary[4], ary[5]);
-				cl.send();
+				FtpClient cliente = new FtpClient(this, camposLogin[3], camposLogin[4], camposLogin[5]);
+				cliente.send();
 			}
 		}
 

@@ -88,11 +88,11 @@ namespace SelraVex.ui.twain
                 return;
             }
             _fonteAberta = true;
-            TwUserInterface guif = new TwUserInterface();
-            guif.ShowUI = (short)(showUI ? 1 : 0);
-            guif.ModalUI = 1;
-            guif.ParentHand = _hwnd;
-            if (DSM_Entry(_appid, _srcds, DG_CONTROL, DAT_USERINTERFACE, MSG_ENABLEDS, guif) != TWRC_SUCCESS)
+            TwUserInterface interfaceUsuario = new TwUserInterface();
+            interfaceUsuario.ShowUI = (short)(showUI ? 1 : 0);
+            interfaceUsuario.ModalUI = 1;
+            interfaceUsuario.ParentHand = _hwnd;
+            if (DSM_Entry(_appid, _srcds, DG_CONTROL, DAT_USERINTERFACE, MSG_ENABLEDS, interfaceUsuario) != TWRC_SUCCESS)
             {
                 this.CloseSrc();
             }
@@ -109,16 +109,16 @@ namespace SelraVex.ui.twain
             msg.message = m.Msg;
             msg.wParam = m.WParam;
             msg.lParam = m.LParam;
-            TwEvent evtmsg = new TwEvent();
-            evtmsg.EventPtr = Marshal.AllocHGlobal(Marshal.SizeOf(msg));
-            Marshal.StructureToPtr(msg, evtmsg.EventPtr, false);
-            short rc = DSM_Entry(_appid, _srcds, DG_CONTROL, DAT_EVENT, MSG_PROCESSEVENT, evtmsg);
-            Marshal.FreeHGlobal(evtmsg.EventPtr);
+            TwEvent evento = new TwEvent();
+            evento.EventPtr = Marshal.AllocHGlobal(Marshal.SizeOf(msg));
+            Marshal.StructureToPtr(msg, evento.EventPtr, false);
+            short rc = DSM_Entry(_appid, _srcds, DG_CONTROL, DAT_EVENT, MSG_PROCESSEVENT, evento);
+            Marshal.FreeHGlobal(evento.EventPtr);
             if (rc == TWRC_NOTDSEVENT)
             {
                 return TwainCommand.Not;
             }
-            switch (evtmsg.Message)
+            switch (evento.Message)
             {
                 case MSG_XFERREADY:
                     return TwainCommand.TransferReady;
@@ -137,7 +137,7 @@ namespace SelraVex.ui.twain
         public ArrayList TransferPictures()
         {
             ArrayList pics = new ArrayList();
-            TwPendingXfers pxfr = new TwPendingXfers();
+            TwPendingXfers pendentes = new TwPendingXfers();
             do
             {
                 IntPtr hbitmap = IntPtr.Zero;
@@ -146,12 +146,12 @@ namespace SelraVex.ui.twain
                     break;
                 }
                 pics.Add(hbitmap);
-                if (DSM_Entry(_appid, _srcds, DG_CONTROL, DAT_PENDINGXFERS, MSG_ENDXFER, pxfr) != TWRC_SUCCESS)
+                if (DSM_Entry(_appid, _srcds, DG_CONTROL, DAT_PENDINGXFERS, MSG_ENDXFER, pendentes) != TWRC_SUCCESS)
                 {
                     break;
                 }
             }
-            while (pxfr.Count != 0);
+            while (pendentes.Count != 0);
             return pics;
         }
 
