@@ -137,8 +137,7 @@ namespace SelraVex.dominio
             }
             set
             {
-                value = value.Trim();
-                _sigla = value;
+                _sigla = value.Trim();
             }
         }
         public string Numero
@@ -149,8 +148,7 @@ namespace SelraVex.dominio
             }
             set
             {
-                value = value.Trim();
-                _numero = value;
+                _numero = value.Trim();
             }
         }
 

@@ -70,10 +70,10 @@ namespace SelraVex.image
                             _documento.Sigla = split[1];
                             _documento.Numero = split[2];
                             _documento.Plogin = _plogin;
-                            _documento.isAutomatic = split[5].StartsWith("S") ? true : false;
-                            _documento.IsValid = split[6].StartsWith("S") ? true : false;
-                            _documento.IsVerso = split[7].StartsWith("S") ? true : false;
-                            _documento.IsInfAdicOK = split[8].StartsWith("S") ? true : false;
+                            _documento.isAutomatic = split[5].StartsWith("S");
+                            _documento.IsValid = split[6].StartsWith("S");
+                            _documento.IsVerso = split[7].StartsWith("S");
+                            _documento.IsInfAdicOK = split[8].StartsWith("S");
                             _documento.InfAdic = split.Length > 9 ? split[9] : null;
                             InfoLogin.VarLogin = _plogin;
                         }
@@ -190,12 +190,10 @@ namespace SelraVex.image
                 this.m_ImageLocation = imageFilename;
                 int imageWidth = image.Width;
                 int imageHeight = image.Height;
-                int controlWidth = width;
-                int controlHeight = height;
 
                 // compute sizes & ratios
-                double ratioX = (double)controlWidth / (double)imageWidth;
-                double ratioY = (double)controlHeight / (double)imageHeight;
+                double ratioX = (double)width / imageWidth;
+                double ratioY = (double)height / imageHeight;
                 double ratio = ratioX < ratioY ? ratioX : ratioY;
                 imageWidth = (int)(imageWidth * ratio);
                 imageHeight = (int)(imageHeight * ratio);
@@ -223,8 +221,8 @@ namespace SelraVex.image
             int controlHeight = this.Height - 8;
 
             // compute sizes & ratios
-            double ratioX = (double)controlWidth / (double)imageWidth;
-            double ratioY = (double)controlHeight / (double)imageHeight;
+            double ratioX = (double)controlWidth / imageWidth;
+            double ratioY = (double)controlHeight / imageHeight;
             double ratio = ratioX <= ratioY ? ratioX : ratioY;
             imageWidth = (int)(imageWidth * ratio);
             imageHeight = (int)(imageHeight * ratio);
@@ -255,8 +253,7 @@ namespace SelraVex.image
 
             if (Documento == null || !Documento.IsValid)
             {
-                Icon s = SystemIcons.Warning;
-                g.DrawIcon(s, imageX + 50, imageY + 50);
+                g.DrawIcon(SystemIcons.Warning, imageX + 50, imageY + 50);
 
             }
         }

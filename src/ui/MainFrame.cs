@@ -577,8 +577,7 @@ namespace SelraVex.ui
 			this.lblIndex.Text = "";
 			if (naoIndec > 0)
 			{
-				Icon icon = System.Drawing.SystemIcons.Warning;
-	            this.picMsg.Image = icon.ToBitmap();
+	            this.picMsg.Image = System.Drawing.SystemIcons.Warning.ToBitmap();
 				this.lblIndex.Text = Convert.ToString(naoIndec) + " documento(s) não indexado(s) de " + Convert.ToString(this.flowLayoutPanelMain.Controls.Count) + " documento(s).";
 			}
 			else 
@@ -590,9 +589,7 @@ namespace SelraVex.ui
 				}
 				else
 				{
-					var imgStream = new MemoryStream(File.ReadAllBytes("C:\\SistemaTelrebex\\Digitalizar\\logo\\ok.png"));
-					var myImg = System.Drawing.Image.FromStream(imgStream);
-			        this.picMsg.Image = myImg;
+			        this.picMsg.Image = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes("C:\\SistemaTelrebex\\Digitalizar\\logo\\ok.png")));
 				}
 			}
 			this.lblInfo.Text = "";
@@ -1745,7 +1742,7 @@ namespace SelraVex.ui
 
 		private void txtNrDoc_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			if (e.KeyChar == 13)
+			if (e.KeyChar == (char)Keys.Enter)
 			{
 				this.salvaIndice();
 			}
@@ -1921,9 +1918,8 @@ namespace SelraVex.ui
 			DocumentoTipo dt = this.getDocumentoTipo(doc.Tipo);
 			if (dt != null)
 			{
-				string ia = dt.InfAdic;
 				//Motorista|Placa do Veículo
-				string[] infAdic = ia.Split (new char[]{'|'});
+				string[] infAdic = dt.InfAdic.Split (new char[]{'|'});
 				for (int i=0;i<infAdic.Length;i++)
 				{
 				  // Exibe mensagem desabilitando o envio e informando a necessidade de preencher as informações
